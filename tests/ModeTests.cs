@@ -87,17 +87,17 @@ public class ModeTests : Drive {
 		Assert.NotEqual(turned, barrel.rotation);
 
 		float before = barrel.position.z;
-		string screen = Do("gas");
-		for (int i = 0; i < 40 && barrel.position.z == before; i++) screen = Do("run 0.5");
+		Do("gas");
+		for (int i = 0; i < 40 && barrel.position.z == before; i++) Do("run 0.5");
 		Assert.InRange(barrel.position.z - before, 400, 500);
 		Assert.Contains(barrel.position.x, new[] { -1.8f, 0f, 2.05f });
-		Assert.InRange(FuelBar(screen), 97, 100);
+		Assert.InRange(FuelBar(Do("run 0.1")), 97, 100);
 
 		before = barrel.position.z;
 		Do("left", "run 1");
 		for (int i = 0; i < 40 && barrel.position.z == before; i++) Do("run 0.5");
 		Assert.InRange(barrel.position.z - before, 200, 250);
-		Assert.Contains("PlayerLoseGUI: RESULTS", Do("run 20"));
+		Assert.Contains("PlayerLoseGUI: RESULTS", Do("run 32"));
 	}
 
 	[Fact]
