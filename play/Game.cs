@@ -12,6 +12,7 @@ using UnityStandardAssets.ImageEffects;
 public static class Game {
 	public const string SceneName = "Game";
 	const string Help = "commands: gas|brake|left|right [off], tilt X, escape, continue, restart, menu, camera, fire, run SECONDS, quit\n";
+	static readonly string[] Buttons = { "gas", "brake", "left", "right", "continue", "restart", "menu", "camera", "fire" };
 	static HashSet<GameObject> shown = new HashSet<GameObject>();
 
 	public static void Main (string[] args) {
@@ -54,7 +55,7 @@ public static class Game {
 			Input.acceleration = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), 0, 0);
 		} else if (verb == "escape") {
 			Input.Press(KeyCode.Escape);
-		} else if (verb.Length > 0 && Help.Contains(verb)) {
+		} else if (Buttons.Contains(verb)) {
 			// A button can be pressed only while it is shown and enabled.
 			GameObject button = GameObject.Find("Btn" + char.ToUpper(verb[0]) + verb.Substring(1));
 			if (!button || !button.GetComponent<Button>().enabled) return "no " + verb + " button on the screen\n";
@@ -77,6 +78,8 @@ public static class Game {
 			return Help;
 		}
 		Engine.Frame();
+		// A scene loaded at the end of that frame is first seen after its own first frame.
+		if (verb == "restart" || verb == "menu") Engine.Frame();
 		return Screen();
 	}
 
