@@ -252,8 +252,7 @@ public class PlayerCar : MonoBehaviour {
 				shadow.localRotation = quat;
 			}
 				
-			// Euler receives the quaternion's raw x and z components, not angles, as given here.
-			quat = Quaternion.Euler(wheelsTransform.localRotation.x, turnLean, wheelsTransform.localRotation.z);
+			quat = Quaternion.Euler(wheelsTransform.localEulerAngles.x, turnLean, wheelsTransform.localEulerAngles.z);
 			wheelsTransform.localRotation = quat;
 			
 		} else {

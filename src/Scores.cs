@@ -112,7 +112,7 @@ public class Scores : MonoBehaviour {
 		
 		// Holding 150 km/h or more for 20 seconds in a row reports progress 5 once, then the timer
 		// restarts.
-		if (isSpeedOver150) {
+		if (isSpeedOver150 && !stopScore) {
 			speedOver150time += Time.deltaTime;
 			if (speedOver150time >= 20) {
 				if (Social2.Instance) {

@@ -169,6 +169,8 @@ namespace UnityEngine {
 
 		public Transform parent { get { return up; } set { SetParent(value); } }
 
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } }
+
 		public Vector3 position {
 			get { return up == null ? localPosition : up.position + up.rotation * localPosition; }
 			set { localPosition = up == null ? value : Quaternion.Inverse(up.rotation) * (value - up.position); }

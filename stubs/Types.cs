@@ -47,6 +47,16 @@ namespace UnityEngine {
 
 		public static Quaternion Euler (float x, float y, float z) { return new Quaternion(SN.Quaternion.CreateFromYawPitchRoll(y * Deg, x * Deg, z * Deg)); }
 		public static Quaternion Euler (Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+		/// <summary>The angles that Euler takes back to this rotation, each from 0 to 360 degrees.</summary>
+		public Vector3 eulerAngles {
+			get {
+				float pitch = MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1));
+				float yaw = MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
+				float roll = MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
+				return new Vector3((pitch / Deg + 360) % 360, (yaw / Deg + 360) % 360, (roll / Deg + 360) % 360);
+			}
+		}
 		public static Quaternion AngleAxis (float angle, Vector3 axis) { return new Quaternion(SN.Quaternion.CreateFromAxisAngle(SN.Vector3.Normalize(axis.N), angle * Deg)); }
 		public static Quaternion Inverse (Quaternion q) { return new Quaternion(SN.Quaternion.Inverse(q.N)); }
 		public static Quaternion operator * (Quaternion a, Quaternion b) { return new Quaternion(a.N * b.N); }

@@ -154,7 +154,14 @@ public class RunTests : Drive {
 	}
 
 	[Fact]
-	public void TwentySecondsAt150ReportsProgress5AndAFinalScoreOf15000Reports2 () {
+	public void TwentySecondsAt150BeforeACrashReportsProgress5AndAFinalScoreOf15000Reports2 () {
+		Start("GameMode=1", "SelectedCarIndex=0");
+		NoTraffic();
+		Car.carSpeed = 42;
+		Do("gas", "run 19.5");
+		Place(0, 10);
+		Assert.Contains("RESULTS", Do("run 2"));
+		Assert.DoesNotContain("achievement 5", log.ToString());
 		Start("GameMode=1", "SelectedCarIndex=2", "GameDirection=2");
 		NoTraffic();
 		Car.carSpeed = 42;

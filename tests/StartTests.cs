@@ -57,13 +57,16 @@ public class StartTests : Drive {
 	}
 
 	[Fact]
-	public void CameraCyclesFollowsTheCarAndIsKeptForTheNextRun () {
+	public void CameraCyclesFollowsTheCarKeepsTheWheelsTiltAndIsKeptForTheNextRun () {
 		Start("GameMode=1");
 		NoTraffic();
 		Assert.Contains("camera view 1 at (-0.4, 1.1, 0.2)", Do("camera"));
 		Assert.Contains("camera view 2", Do("camera"));
 		Do("gas", "run 2");
 		Assert.Equal(Car.transform.position.z - 8, GameObject.FindGameObjectWithTag("MainCamera").transform.position.z, 3);
+		Car.wheelsTransform.localRotation = Quaternion.Euler(10, 0, 0);
+		Do("run 0.5");
+		Assert.Equal(10f, Car.wheelsTransform.localEulerAngles.x, 1);
 		Assert.Contains("camera view 0", Do("camera"));
 		Do("camera");
 		Assert.Contains("camera view 1", Start("GameMode=1"));
