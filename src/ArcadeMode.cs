@@ -32,7 +32,7 @@ public class ArcadeMode : MonoBehaviour
 		RenderSettings.skybox = skyBoxMaterial;
 		RenderSettings.ambientIntensity = 1.5f;
 		
-		arcadeGui = GameObject.Find ("ArcadeGui") as GameObject;
+		arcadeGui = GameObject.Find ("ArcadeGui");
 		arcade = arcadeGui.GetComponent<Arcade> ();
 		arcade.enabled = true;
 		

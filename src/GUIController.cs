@@ -116,7 +116,7 @@ public class GUIController : MonoBehaviour
 	{
 		// Each call makes a new copy; parenting with worldPositionStays false keeps the prefab's
 		// own canvas layout instead of the world origin.
-		GameObject floatMessage = GameObject.Instantiate(floatingMessages, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject floatMessage = GameObject.Instantiate(floatingMessages, Vector3.zero, Quaternion.identity);
 		floatMessage.transform.SetParent(canvas.transform, false);
 		floatMessage.GetComponent<Text>().text = msg;
 	}

@@ -307,7 +307,7 @@ public class GameController : MonoBehaviour
 	{
 		if(test)
 		{		
-			curCar = Instantiate(testCar, startPoint.position, startPoint.rotation) as Transform;
+			curCar = Instantiate(testCar, startPoint.position, startPoint.rotation);
 			curCar.localScale = new Vector3(curCar.localScale.x, curCar.localScale.y, curCar.localScale.z * scale);
 		}
 		else
@@ -320,14 +320,14 @@ public class GameController : MonoBehaviour
 				selCarIndex = PlayerPrefs.GetInt("SelectedCarIndex");
 			}
 			
-			curCar = Instantiate (cars [selCarIndex], startPoint.position, startPoint.rotation) as Transform;
+			curCar = Instantiate (cars [selCarIndex], startPoint.position, startPoint.rotation);
 			curCar.localScale = new Vector3(curCar.localScale.x, curCar.localScale.y, curCar.localScale.z * scale);
 		}
 	}
 
 	private void InitPlayer(int selCarIndex)
 	{		
-		curCar = Instantiate (cars [selCarIndex], startPoint.position, startPoint.rotation) as Transform;
+		curCar = Instantiate (cars [selCarIndex], startPoint.position, startPoint.rotation);
 		curCar.localScale = new Vector3(curCar.localScale.x, curCar.localScale.y, curCar.localScale.z * scale);
 	}
 

@@ -79,8 +79,7 @@ public class Scores : MonoBehaviour {
 		}	
 	}
 	
-	public void SetPlayer (Transform _playerCar) {
-		Transform playerCar = _playerCar;
+	public void SetPlayer (Transform playerCar) {
 		this.playerCar = playerCar.GetComponent<PlayerCar>();
 		
 		// Dearer cars score more: a price of 300000 gives 0.5 * 1 + 1 = 1.5 times the points.

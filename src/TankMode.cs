@@ -62,7 +62,7 @@ public class TankMode : MonoBehaviour {
 		
 		supplyPosition.x = 0;
 		supplyPosition.y += 0.5f;
-		supply = (GameObject)Instantiate(supplyPrefab, supplyPosition, Quaternion.identity);
+		supply = Instantiate(supplyPrefab, supplyPosition, Quaternion.identity);
 		// Fixed rotation so the supply model faces the road.
 		supply.transform.Rotate(308, 270, 0);
 		supply.GetComponent<Supply>().tankMode = this;
@@ -150,7 +150,7 @@ public class TankMode : MonoBehaviour {
 			}
 			
 			if (!isAmmoOutOfPool) {
-				GameObject ammoGO = (GameObject)Instantiate(ammoPrefab, Vector3.zero, Quaternion.identity);
+				GameObject ammoGO = Instantiate(ammoPrefab, Vector3.zero, Quaternion.identity);
 				// A new shell is parented to the cannon hole and placed at it with a fixed tilt of
 				// 90.75 degrees.
 				ammoGO.transform.SetParent(cannonHole, true);
