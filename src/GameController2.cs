@@ -133,9 +133,9 @@ public class GameController2 : MonoBehaviour
 		cameraCtrl.InitCamera();
 		
 		// Select camera for current car
-		PlayerCar sideCar = curCar.GetComponent<PlayerCar>();
+		PlayerCar playerCar = curCar.GetComponent<PlayerCar>();
 		
-		sideCar.usedCamera = cameraCtrl.curCamNum;
+		playerCar.usedCamera = cameraCtrl.curCamNum;
 		
 		// Attach cameras to car
 		cameraCtrl.SetTargetCam0(curCar.transform);
@@ -150,8 +150,8 @@ public class GameController2 : MonoBehaviour
 		}
 		
 		cameraCtrl.SetTargetCam2(curCar.transform, 
-		                         sideCar.cam2Distance, 
-		                         sideCar.cam2Height);
+		                         playerCar.cam2Distance, 
+		                         playerCar.cam2Height);
 	}
 	
 	private void LoadControlType()

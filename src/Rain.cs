@@ -10,7 +10,7 @@ public class Rain : MonoBehaviour {
 	public Transform rain3;
 	
 	private int num;
-	private float index;
+	private float timer;
 	
 	void OnEnable () {
 		// Sprites are loaded on each enable, from Resources under Sprites.
@@ -20,7 +20,7 @@ public class Rain : MonoBehaviour {
 	}
 	
 	void Update () {
-		if (index >= 0.1f) {
+		if (timer >= 0.1f) {
 			switch (num) {
 				case 0:
 					rain1.gameObject.SetActive(true);
@@ -43,8 +43,8 @@ public class Rain : MonoBehaviour {
 			if (num > 2) {
 				num = 0;
 			}
-			index = 0;
+			timer = 0;
 		}
-		index += Time.deltaTime;
+		timer += Time.deltaTime;
 	}
 }

@@ -19,9 +19,9 @@ public class RainMode : MonoBehaviour {
 		RenderSettings.skybox = skyBoxMaterial;
 		RenderSettings.ambientIntensity = 0.75f;
 		
-		int mode = GameObject.FindGameObjectWithTag("MAIN").GetComponent<GameController2>().CurGameLevel;
+		int level = GameObject.FindGameObjectWithTag("MAIN").GetComponent<GameController2>().CurGameLevel;
 		
-		if (mode == 0) {
+		if (level == 0) {
 			ChangeCityBlock();
 		}
 		

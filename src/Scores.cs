@@ -250,8 +250,8 @@ public class Scores : MonoBehaviour {
 			totalCash = Mathf.FloorToInt(playerCar.GetTotalDistance() * distancePrice + sumHighSpeed * highSpeedPrice + sumOpposingLane * opposingLanePrice + totalOvertakes * overtakesPrice);
 			guiCtrl.yourCash.text = totalCash.ToString("0.");
 			
-			GameObject playerMoney = GameObject.FindGameObjectWithTag("MAIN");
-			playerMoney.GetComponent<PlayerMoney>().AddPlayerMoney(totalCash);
+			GameObject main = GameObject.FindGameObjectWithTag("MAIN");
+			main.GetComponent<PlayerMoney>().AddPlayerMoney(totalCash);
 
 			SaveScore();
 		}
